@@ -20,7 +20,7 @@ namespace Meltazo
 			Page.Height = MeltazoUtil.GetResourceDouble("MainPageHeight");
 			MalCtrl.MeltazoControlChanged += (AGroupID, AID) => Dispatcher.BeginInvoke(new Action(() => Page.UpdateFeature(AGroupID, AID, true)));
 
-			MainWindow = new Window { Title = "Meltazo", Content = Page, SizeToContent = SizeToContent.WidthAndHeight, ResizeMode = ResizeMode.CanMinimize };
+			MainWindow = new Window { Title = "Meltazo", Content = Page, SizeToContent = SizeToContent.WidthAndHeight };
 			MainWindow.Closed += (AWindow, AArgs) => Page.UnloadPage();
 			MainWindow.Show();
 		}
