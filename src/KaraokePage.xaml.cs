@@ -845,7 +845,7 @@ namespace Meltazo
 			bEnable = bEnable || (ckboxKMicReverb2.Visibility == Visibility.Visible);
 
 			gridKMicReverb.Visibility = (bEnable) ? Visibility.Visible : Visibility.Collapsed;
-			btnKMicReverb.Visibility = (bEnable && MalCtrl.HasMeltazoControlID(MeltazoControlID.MicVoiceFXSavePreset)) ? Visibility.Visible : Visibility.Collapsed;
+			btnKMicReverb.Visibility = (bEnable && MalCtrl.HasMeltazoControlID(MeltazoControlID.MicReverbSavePreset)) ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		private void UpdateMicReverb()
