@@ -31,7 +31,7 @@ namespace Meltazo
 		/// </summary>
 		private bool bUpdateUI = false;
 		private bool bFirstLaunch = true;
-		private bool RecordingDevicesMotify = false;
+		private bool RecordingDevicesModified = false;
 		/// <summary>
 		/// Starting value for the endpoint comparison; unless the library reports this exact
 		/// string, the first InitializeMicVolume sees a change and registers the volume callback.
@@ -159,11 +159,11 @@ namespace Meltazo
 				// When the update is not immediate, the device change is only flagged; the next
 				// Loaded event applies it through this same path.
 				case MeltazoControlID.MicVIPSourceSelect:
-					if (!AUpdateNow) RecordingDevicesMotify = true;
+					if (!AUpdateNow) RecordingDevicesModified = true;
 					else
 					{
 						UpdateRecordingDevices();
-						RecordingDevicesMotify = false;
+						RecordingDevicesModified = false;
 					}
 					break;
 				case MeltazoControlID.PitchShiftFactor:
@@ -187,7 +187,7 @@ namespace Meltazo
 			{
 				// A page that was already built catches up only on a recording device change
 				// deferred while it was not shown.
-				if (RecordingDevicesMotify) UpdateFeature(MeltazoGroupID.MicrophoneLineIn, MeltazoControlID.MicVIPSourceSelect, true);
+				if (RecordingDevicesModified) UpdateFeature(MeltazoGroupID.MicrophoneLineIn, MeltazoControlID.MicVIPSourceSelect, true);
 			}
 		}
 
@@ -1115,13 +1115,13 @@ namespace Meltazo
             MicEQDialog dlgMicEQ = new MicEQDialog();
             try
             {
-                double OffSetWidth, OffSetHeigh;
+                double OffSetWidth, OffSetHeight;
                 // Centers the dialog on the main page. For example, a page width of 800 and a
                 // dialog width of 400 give an offset of 200, which is then converted to screen
                 // coordinates.
                 OffSetWidth = (MeltazoUtil.GetResourceDouble("MainPageWidth") - dlgMicEQ.Width) / 2;
-                OffSetHeigh = (MeltazoUtil.GetResourceDouble("MainPageHeight") - dlgMicEQ.Height) / 2;
-                Point OffSetPoint = this.PointToScreen(new Point(OffSetWidth, OffSetHeigh));
+                OffSetHeight = (MeltazoUtil.GetResourceDouble("MainPageHeight") - dlgMicEQ.Height) / 2;
+                Point OffSetPoint = this.PointToScreen(new Point(OffSetWidth, OffSetHeight));
 
                 dlgMicEQ.Owner = Application.Current.MainWindow;
                 dlgMicEQ.Left = OffSetPoint.X;
