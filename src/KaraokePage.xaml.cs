@@ -230,9 +230,7 @@ namespace Meltazo
         /// </summary>
         private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicMasterVolumeCallback(IntPtr CTRegisterVolumeProcData, int lparamUserData)
 		{
-            MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA MasterVolumeData = new MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA();
-
-            MasterVolumeData = (MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA)Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA));
+            MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA MasterVolumeData = (MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA)Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA));
 
             // Events for any other recording endpoint are ignored, so the sliders always reflect
             // the endpoint held in CurrentRecordingEndptID.
@@ -268,9 +266,7 @@ namespace Meltazo
         /// </summary>
         private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
 		{
-            MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA MasterVolumeControlData = new MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
-
-            MasterVolumeControlData = (MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
+            MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA MasterVolumeControlData = (MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
 
             if (MasterVolumeControlData.lpcwszAudEndpointID == CurrentRecordingEndptID)
 			{
